@@ -177,8 +177,8 @@ namespace BELVOVEX.Symmetric {
 
 			colorBox = new PictureBox();
 			colorBox.BorderStyle = BorderStyle.Fixed3D;
-			// Zero height lets the toolbar layout decide the swatch height; 16 fixes its width.
-			colorBox.ClientSize = new Size(16, 0);
+			// The toolbar keeps a hosted control's own size, so the swatch is given its height too.
+			colorBox.ClientSize = new Size(16, 16);
 			tip.SetToolTip(colorBox, Own.Line("Current color"));
 			colorBoxHost = new ToolStripControlHost(colorBox);
 			// Right-aligned items are laid out from the right edge, so the first added appears
