@@ -54,7 +54,7 @@ namespace BELVOVEX.Symmetric.Tests {
     }
 
     static ToolStripItem Button(Face face, string text) {
-      return Field<ToolBar>(face, "bar").Items.Cast<ToolStripItem>().First(i => i.Text == text);
+      return Field<ToolBar>(face, "bar").Items.Cast<ToolStripItem>().First(i => i.Text == Own.Line(text));
     }
 
     static void Restore(string name, object old) {
@@ -128,7 +128,7 @@ namespace BELVOVEX.Symmetric.Tests {
         Button(face, "Horizontal symmetry").PerformClick();
 
         Assert.Equal(Symmetries.Horizontal, Field<Symvas>(face, "canvas").Symmetry);
-        Assert.Equal(new[] { "Horizontal symmetry" },
+        Assert.Equal(new[] { Own.Line("Horizontal symmetry") },
           Field<ToolBar>(face, "bar").Items.OfType<ToolStripButton>().Where(b => b.Checked).Select(b => b.Text));
       }
     }
