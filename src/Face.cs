@@ -160,14 +160,22 @@ namespace BELVOVEX.Symmetric {
     }
     
     void Open(string path) {
-      FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read);
-      
-      canvas.Surface = (Bitmap)Image.FromStream(stream);
-      stream.Close();
+      try {
+        using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
+        using (Image image = Image.FromStream(stream)) {
+          // A copy, as an image read from a stream needs that stream open for its whole life.
+          canvas.Surface = new Bitmap(image);
+        }
+      }
+      catch (ArgumentException) {
+        MessageBox.Show(Vital.Own.Line("Not a picture"), Path.GetFileName(path));
+        return;
+      }
       
       // Grows the surface to the canvas if the image is smaller; larger images keep their size.
       canvas.AdmitResize();
       canvas.Fresh();
+      Remember();
       
       file = path;
       UpdateTitle();
@@ -224,7 +232,7 @@ namespace BELVOVEX.Symmetric {
           break;
         
         case Keys.F1:
-          new About().ShowDialog();
+          using (About about = new About()) about.ShowDialog();
           break;
         
         case Keys.Up:

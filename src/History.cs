@@ -62,6 +62,10 @@ namespace BELVOVEX.Symmetric {
         // count 5, caret 2: three kept plus the new one, count 4.
         Bitmap[] froze = new Bitmap[Depth];
         
+        for ( int i = 0; i < caret; i++ ) {
+          stack[i].Dispose();
+        }
+        
         int index = 1;
 
         for ( int i = caret; i < count ; i++ ) {

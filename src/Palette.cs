@@ -26,16 +26,17 @@ namespace BELVOVEX.Symmetric {
     
     void Pick(object o, MouseEventArgs e) {
       if ( e.Button == MouseButtons.Left ) {
-        // Coordinates are clamped to the image, so dragging past the edge yields the edge colour.
+        // The image is stretched, so client coordinates are scaled to it; they are clamped to the
+        // image, so dragging past the edge yields the edge colour.
         Picked(
           source.GetPixel(
             Math.Min(
-              Math.Max( e.X, 0 ), source.Width - 1
+              Math.Max( e.X * source.Width / ClientSize.Width, 0 ), source.Width - 1
             ),
             
             Math.Min(
               Math.Max(
-                ClientSize.Height / source.Height * e.Y, 0
+                e.Y * source.Height / ClientSize.Height, 0
               ), source.Height - 1
             )
           )

@@ -85,17 +85,19 @@ namespace BELVOVEX.Symmetric {
         || ClientSize.Height > Surface.Height
       ) {
         Bitmap expand = new Bitmap(
-          ClientSize.Width, ClientSize.Height
+          Math.Max(ClientSize.Width, Surface.Width), Math.Max(ClientSize.Height, Surface.Height)
         );
         
         Graphics g = Graphics.FromImage(expand);
 
         // The old content is centred, e.g. 500 grown to 700 wide lands at x = 100.
         g.DrawImage( Surface,
-          ( (ClientSize.Width - Surface.Width) / 2 ),
-          ( (ClientSize.Height - Surface.Height) / 2 )
+          ( (expand.Width - Surface.Width) / 2 ),
+          ( (expand.Height - Surface.Height) / 2 )
         );
 
+        g.Dispose();
+        Surface.Dispose();
         Surface = expand;
         Fresh();
       }
@@ -172,14 +174,14 @@ namespace BELVOVEX.Symmetric {
 
           Graphics g = Graphics.FromImage(Surface);
           
-          g.FillEllipse(
-            new SolidBrush(Color),
+          using ( SolidBrush brush = new SolidBrush(Color) ) g.FillEllipse(
+            brush,
             tx - ofs, ty - ofs, BrushSize, BrushSize
           );
 
           // The line joins the previous point so fast moves leave no gaps between dots.
-          if ( now ) g.DrawLine(
-            new Pen(Color, BrushSize),
+          if ( now ) using ( Pen pen = new Pen(Color, BrushSize) ) g.DrawLine(
+            pen,
             fx, fy, tx, ty
           );
 

@@ -112,10 +112,10 @@ namespace BELVOVEX.Symmetric.Tests {
         Palette palette = Field<Palette>(bar, "palette");
         Bitmap colors = new Bitmap(Own.Image("Colors"));
 
-        // Past the right edge the last column is taken.
-        foreach (int x in new[] { 40, 500 }) {
+        // The image is stretched over the palette; past the right edge the last column is taken.
+        foreach (int x in new[] { palette.ClientSize.Width / 2, 500 }) {
           Raise(palette, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0));
-          Color expected = colors.GetPixel(Math.Min(x, colors.Width - 1), 0);
+          Color expected = colors.GetPixel(Math.Min(x * colors.Width / palette.ClientSize.Width, colors.Width - 1), 0);
           Assert.Equal(expected, bar.Color);
           Assert.Equal(expected, Field<Symvas>(face, "canvas").Color);
         }
@@ -208,26 +208,47 @@ namespace BELVOVEX.Symmetric.Tests {
     }
 
     [Fact]
-    public void SaveThenOpenKeepsTheStrokeAndGrowsSmallPictures() {
+    public void SaveThenOpenKeepsTheStrokeAndGrowsThePictureToTheCanvas() {
       string path = Path.Combine(Path.GetTempPath(), "symmetric-test.png");
-      using (Bitmap small = new Bitmap(100, 80)) {
-        small.SetPixel(0, 0, Color.Red);
-        small.Save(path);
+      // Wider than the canvas and shorter: it keeps its width and grows in height.
+      using (Bitmap wide = new Bitmap(600, 80)) {
+        wide.SetPixel(0, 0, Color.Red);
+        wide.Save(path);
       }
 
       using (Face face = Main(path)) {
         Symvas canvas = Field<Symvas>(face, "canvas");
-        Assert.Equal(canvas.ClientSize, canvas.Surface.Size);
-        Assert.Equal(Color.Red.ToArgb(), canvas.Surface.GetPixel(
-          (canvas.ClientSize.Width - 100) / 2, (canvas.ClientSize.Height - 80) / 2).ToArgb());
+        Assert.Equal(new Size(600, canvas.ClientSize.Height), canvas.Surface.Size);
+        Assert.Equal(Color.Red.ToArgb(), canvas.Surface.GetPixel(0, (canvas.ClientSize.Height - 80) / 2).ToArgb());
         Assert.Equal("symmetric-test.png", face.Text);
 
         Stroke(face, MouseButtons.Left, new Point(30, 30));
         Key(face, Keys.Control | Keys.S);
+        // Undo goes back to the opened picture.
+        Key(face, Keys.Control | Keys.Z);
+        Assert.Equal(0, Alpha(face, 30, 30));
+        Assert.Equal(Color.Red.ToArgb(), canvas.Surface.GetPixel(0, (canvas.ClientSize.Height - 80) / 2).ToArgb());
       }
 
       using (Face face = Main(path)) {
         Assert.Equal(255, Alpha(face, 30, 30));
+      }
+
+      // A file that is no picture is told of in a box, and the window starts blank.
+      File.WriteAllText(path, "no picture");
+      string told = null;
+      Timer close = new Timer { Interval = 100 };
+      close.Tick += delegate {
+        Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => !(f is Face));
+        if (box == null) return;
+        told = box.Text;
+        box.Close();
+        close.Stop();
+      };
+      close.Start();
+      using (Face face = Main(path)) {
+        Assert.Equal("symmetric-test.png", told);
+        Assert.Equal("Symmetric", face.Text);
       }
       File.Delete(path);
     }
