@@ -3,9 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
 
-using DF = System.Drawing.Font;
-using RTB = System.Windows.Forms.RichTextBox;
-
 namespace BELVOVEX.Symmetric {
 
   /// <summary>
@@ -23,7 +20,7 @@ namespace BELVOVEX.Symmetric {
       // *****
 
       Text = Application.ProductName + " "
-           + Application.ProductVersion.ToString();
+           + Application.ProductVersion;
 
       FormBorderStyle = FormBorderStyle.FixedDialog;
       MaximizeBox     = false;
@@ -111,14 +108,14 @@ namespace BELVOVEX.Symmetric {
         
         // Common values
         
-        int offset = (1 << 5);
-        int height = (1 << 6);
+        int firstRow = 32;
+        int secondRow = 64;
         
-        int margin = (1 << 5);
-        int center = 150;
+        int margin = 32;
+        int column = 150;
 
         // Labels end 10px before the control column: 150 - 32 - 10 = 108.
-        int spacing = center - margin - 10;
+        int labelWidth = column - margin - 10;
         int width = 150;
 
         // Settings
@@ -127,16 +124,16 @@ namespace BELVOVEX.Symmetric {
         tongueLabel = new Label();
         tongueLabel.Text = Vital.Own.Line("Language:");
 
-        tongueLabel.Top   = offset;
+        tongueLabel.Top   = firstRow;
         tongueLabel.Left  = margin;
-        tongueLabel.Width = spacing;
+        tongueLabel.Width = labelWidth;
 
         Controls.Add(tongueLabel);
         
         tongueCombo = new TongueCombo();
 
-        tongueCombo.Top   = offset;
-        tongueCombo.Left  = center;
+        tongueCombo.Top   = firstRow;
+        tongueCombo.Left  = column;
         tongueCombo.Width = width;
         
         tongueCombo.TongueSelected += (t) => {
@@ -149,9 +146,9 @@ namespace BELVOVEX.Symmetric {
         
         stepsLabel = new Label();
         
-        stepsLabel.Top   = height;
+        stepsLabel.Top   = secondRow;
         stepsLabel.Left  = margin;
-        stepsLabel.Width = spacing;
+        stepsLabel.Width = labelWidth;
         
         stepsLabel.Text = Vital.Own.Line("Undo steps:");
         
@@ -159,9 +156,9 @@ namespace BELVOVEX.Symmetric {
         
         stepsSpin = new NumericUpDown();
         
-        stepsSpin.Left  = center;
-        stepsSpin.Top   = height;
-        stepsSpin.Width = (1 << 6);
+        stepsSpin.Left  = column;
+        stepsSpin.Top   = secondRow;
+        stepsSpin.Width = 64;
         
         // Assigning a stored value outside 1..1024 throws, and so does one that is not a number.
         stepsSpin.Minimum = 1;
@@ -185,12 +182,12 @@ namespace BELVOVEX.Symmetric {
         noteLabel.Text = Vital.Own.Line("RestartForChanges");
 
         // Row 128 is below both setting rows at 32 and 64.
-        noteLabel.Top  = height << 1;
-        noteLabel.Left = offset;
+        noteLabel.Top  = secondRow * 2;
+        noteLabel.Left = margin;
         
         noteLabel.Width  = ClientSize.Width + 100;
-        // 32 + 16 + 2 = 50px, room for a wrapped note.
-        noteLabel.Height = (1 << 5) + (1 << 4) + (1 << 1);
+        // Room for a wrapped note.
+        noteLabel.Height = 50;
 
         Controls.Add(noteLabel);
       }
@@ -200,13 +197,13 @@ namespace BELVOVEX.Symmetric {
     /// Read-only help text filling the tab.
     /// </summary>
     class HelpTab: TabPage {
-      readonly RTB box = new RTB();
+      readonly RichTextBox box = new RichTextBox();
 
       public HelpTab() {
         Text = Vital.Own.Line("Help");
 
         // Content
-        box.Font = new DF("Times New Roman", 10);
+        box.Font = new Font("Times New Roman", 10);
 
         box.ReadOnly  = true;
         box.Dock      = DockStyle.Fill;
