@@ -6,28 +6,28 @@ namespace BELVOVEX.Symmetric {
   /// exists.
   /// </summary>
   class Config {
-    public static readonly RegistryKey K;
+    public static readonly RegistryKey Key;
 
     static Config() {
-      K = Registry.CurrentUser.CreateSubKey(@"Software\Symmetric");
+      Key = Registry.CurrentUser.CreateSubKey(@"Software\Symmetric");
     }
 
     /// <summary>
     /// Names without a default return null when unset.
     /// </summary>
-    public static object Get(string value) {
+    public static object Get(string name) {
       object def = null;
 
-      switch(value) {
+      switch(name) {
         case "Tongue":    def = "en"; break;
         case "UndoSteps": def = "32"; break;
       }
 
-      return K.GetValue(value, def);
+      return Key.GetValue(name, def);
     }
 
     public static void Set(string name, object value) {
-      K.SetValue(name, value);
+      Key.SetValue(name, value);
     }
   }
 }

@@ -58,7 +58,7 @@ namespace BELVOVEX.Symmetric.Tests {
     }
 
     static void Restore(string name, object old) {
-      if (old == null) Config.K.DeleteValue(name, false); else Config.Set(name, old);
+      if (old == null) Config.Key.DeleteValue(name, false); else Config.Set(name, old);
     }
 
     [Fact]
@@ -161,7 +161,7 @@ namespace BELVOVEX.Symmetric.Tests {
 
     [Fact]
     public void UndoAndRedoStrokesWithinTheSetDepth() {
-      object old = Config.K.GetValue("UndoSteps");
+      object old = Config.Key.GetValue("UndoSteps");
       Config.Set("UndoSteps", 2);
       try {
         using (Face face = Main()) {
@@ -311,7 +311,7 @@ namespace BELVOVEX.Symmetric.Tests {
 
     [Fact]
     public void SettingsTabStoresTheLanguageAndTheUndoSteps() {
-      object oldTongue = Config.K.GetValue("Tongue"), oldSteps = Config.K.GetValue("UndoSteps");
+      object oldTongue = Config.Key.GetValue("Tongue"), oldSteps = Config.Key.GetValue("UndoSteps");
       Own.Tongue = "en";
       try {
         using (About about = new About()) {
