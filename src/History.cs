@@ -60,7 +60,7 @@ namespace BELVOVEX.Symmetric {
       else {
         // After undoing, newer snapshots are dropped and caret onward moves to start at 1. E.g.
         // count 5, caret 2: three kept plus the new one, count 4.
-        Bitmap[] froze = new Bitmap[Depth];
+        Bitmap[] kept = new Bitmap[Depth];
         
         for ( int i = 0; i < caret; i++ ) {
           stack[i].Dispose();
@@ -69,12 +69,12 @@ namespace BELVOVEX.Symmetric {
         int index = 1;
 
         for ( int i = caret; i < count ; i++ ) {
-          froze[index] = stack[i];
+          kept[index] = stack[i];
           index++;
         }
         
         count -= caret - 1;
-        stack  = froze;
+        stack  = kept;
         
         caret  = 0;
       }

@@ -18,7 +18,7 @@ namespace BELVOVEX.Symmetric {
     /// True during a stroke; a new press draws only a dot instead of joining the previous stroke's
     /// end.
     /// </summary>
-    bool now;
+    bool stroking;
     // ///
     
     public void SetBrushSize(int s) { BrushSize = s; }
@@ -116,7 +116,7 @@ namespace BELVOVEX.Symmetric {
     }
     
     void Released(object o, MouseEventArgs e) {
-      now = false;
+      stroking = false;
     }
     
     void Touch(int x, int y) {
@@ -163,7 +163,7 @@ namespace BELVOVEX.Symmetric {
       px  = x;
       py  = y;
 
-      now = true;
+      stroking = true;
     }
 
     void Touch(Tools t, int fx, int fy, int tx, int ty) {
@@ -180,7 +180,7 @@ namespace BELVOVEX.Symmetric {
           );
 
           // The line joins the previous point so fast moves leave no gaps between dots.
-          if ( now ) using ( Pen pen = new Pen(Color, BrushSize) ) g.DrawLine(
+          if ( stroking ) using ( Pen pen = new Pen(Color, BrushSize) ) g.DrawLine(
             pen,
             fx, fy, tx, ty
           );
