@@ -138,26 +138,26 @@ namespace BELVOVEX.Symmetric {
 			tip = new ToolTip();
 			tip.InitialDelay = 1000;
 
-			openButton = new ToolButton(Own.Line("Open"), "Open");
+			openButton = new ToolButton("Open", "Open");
 			Items.Add(openButton);
 			// The lambda reads the event when clicked, so handlers added later are still called.
 			openButton.Clicked += () => OpenClicked();
 
-			saveButton = new ToolButton(Own.Line("Save"), "Save");
+			saveButton = new ToolButton("Save", "Save");
 			Items.Add(saveButton);
 			saveButton.Clicked += () => SaveClicked();
 
-			copyButton = new ToolButton(Own.Line("Copy"), "Copy");
+			copyButton = new ToolButton("Copy", "Copy");
 			Items.Add(copyButton);
 			copyButton.Clicked += () => CopyClicked();
 
 			Items.Add(new ToolStripSeparator());
 
-			undoButton = new ToolButton(Own.Line("Undo"), "Undo");
+			undoButton = new ToolButton("Undo", "Undo");
 			Items.Add(undoButton);
 			undoButton.Clicked += () => UndoClicked();
 
-			redoButton = new ToolButton(Own.Line("Redo"), "Redo");
+			redoButton = new ToolButton("Redo", "Redo");
 			Items.Add(redoButton);
 			redoButton.Clicked += () => RedoClicked();
 
@@ -171,7 +171,7 @@ namespace BELVOVEX.Symmetric {
 
 			Items.Add(new ToolStripSeparator());
 
-			traceButton = new ToolButton(Own.Line("Trace"), "Trace");
+			traceButton = new ToolButton("Trace", "Trace");
 			Items.Add(traceButton);
 			traceButton.Clicked += () => TraceClicked();
 
@@ -210,7 +210,6 @@ namespace BELVOVEX.Symmetric {
 
 			public ToolButton(string text, string icon) {
 				DisplayStyle = ToolStripItemDisplayStyle.Image;
-				// The caller already passes a translated string, so Own.Line runs twice on it.
 				Text = Own.Line(text);
 				Image = Own.Image(icon);
 				Click += ClickEvent;

@@ -289,7 +289,6 @@ namespace BELVOVEX.Symmetric.Tests {
       try {
         Own.Tongue = "de";
         Assert.Equal("Rückgängig", Own.Line("Undo"));
-        Assert.Equal("Rückgängig", Own.Line(Own.Line("Undo")));
         Assert.Equal("Unknown", Own.Line("Unknown"));
         Assert.StartsWith("Symmetric ist", Own.Text("Help"));
 
